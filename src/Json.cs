@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 
 namespace System.Json
@@ -26,7 +27,6 @@ namespace System.Json
 						obj is float ||
 						obj is double ||
 						obj is decimal ||
-						obj is bool ||
 						obj is byte ||
 						obj is sbyte
 					) {
@@ -40,14 +40,17 @@ namespace System.Json
 						// by a null still counts as the start of the array.
 						ret += (ret == "[" ? "" : ",") + " null";
 					}
+					else if(obj is bool) {
+						ret += (ret == "[" ? "" : ",") + obj.ToString().ToLower();
+					}
 					else if(obj is char || obj is string) {
 						// Only double quotes are escaped here; a backslash or control character in
 						// a string is written out unchanged.
 						ret += (ret == "[" ? "" : ",") + "\"" + obj.ToString().Replace("\"", "\\\"") + "\"";
 					}
 					else {
-						// A bool lands in the numeric branch above, so it is written as "True" or
-						// "False", not as a lowercase JSON literal.
+						// Any other item, such as an enum value, is written through its ToString()
+						// inside quotes.
 						ret += (ret == "[" ? "" : ",") + "\"" + obj + "\"";
 					}
 
@@ -120,7 +123,7 @@ namespace System.Json
 						{
 							temp = js_string(inner.Substring(i));		// if key is not null its a value, convert it
 							i += temp.Length + 1;								// override index here as well
-							jse.Value = temp;								// assign it to jsonElement
+							jse.Value = temp.Replace("\\\"", "\"");			// assign it to jsonElement, with \" turned back into "
 							ret.Add(jse);										// add it to the list
 						}
 						break;
@@ -170,9 +173,8 @@ namespace System.Json
 								jse.Value = val;
 							}
 							// The skip uses the parsed value's ToString() length, not the raw text
-							// length. Whitespace or a different spelling, such as "1.50" read back
-							// as "1,5", leaves i somewhere inside the text; the scan then carries
-							// on from there.
+							// length. Whitespace around the value leaves i somewhere inside the
+							// text; the scan then carries on from there.
 							i += val.ToString().Length;
 							ret.Add(jse);
 						}
@@ -201,10 +203,9 @@ namespace System.Json
 				{
 					string temp = inner.Substring(0,(p+1 == inner.Length ? p+1 : p));
 					string t = temp.Trim('\r',' ','\n','\t',',','}',']');
-					// '.' is replaced by ',' before parsing, so decimal fractions only come out as
-					// numbers under a culture whose decimal separator is a comma. Under other
-					// cultures the text is returned as a string.
-					t = t.Replace('.',',');
+					// '.' is replaced by the current culture's decimal separator before parsing,
+					// so decimal fractions come out as numbers under any culture.
+					t = t.Replace(".", CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator);
 					if(t.Equals("null",StringComparison.OrdinalIgnoreCase))
 					{
 						// The marker string "null" is returned instead of a null reference,
@@ -241,10 +242,10 @@ namespace System.Json
                         return m;
                     else if (ulong.TryParse(t, out h) && t == h.ToString())
                         return h;
-                    else if (float.TryParse(t, out s) && t == s.ToString())
-                        return s;
                     else if (double.TryParse(t, out n) && t == n.ToString("r"))
                         return n;
+                    else if (float.TryParse(t, out s) && t == s.ToString())
+                        return s;
                     else if (decimal.TryParse(t, out l) && t == l.ToString())
                         return l;
                     else if (bool.TryParse(t, out b))
@@ -298,7 +299,7 @@ namespace System.Json
 					case '"':
 						temp = js_string(inner.Substring(currIndex));
 						currIndex += temp.Length + 1;
-						ret.Add(temp);
+						ret.Add(temp.Replace("\\\"", "\""));
 						break;
 					case '{':
 						temp = js_bloc(inner.Substring(currIndex));

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.Serialization;
 using System.Linq;
+using System.Text;
 
 namespace System.Json
 {
@@ -31,14 +32,9 @@ namespace System.Json
 			// convert the object to JsonObject 
 			JsonObject jsObj = serialize(obj) as JsonObject;
 			
-			int i = 0; // convert the JsonObject to string to write to a Stream
-			string buffer = jsObj.ToString();
-			for(i = 0; i < buffer.Length;i++)
-			{
-				// Each char is written as a single byte; Convert.ToByte throws for any character
-				// above 255.
-				stream.WriteByte(Convert.ToByte(buffer[i]));
-			}
+			// convert the JsonObject to string and write it to the Stream as UTF-8
+			byte[] buffer = Encoding.UTF8.GetBytes(jsObj.ToString());
+			stream.Write(buffer,0,buffer.Length);
 			
 			// The stream is rewound so it can be read right away; a non-seekable stream throws
 			// here.
@@ -110,22 +106,17 @@ namespace System.Json
 		/// <returns>Deserialized Object</returns>
 		public static object Deserialize(Type type,Stream stream)
 		{
-			// The whole stream is read from its current position for stream.Length bytes, and each
-			// byte is taken as one char; this matches the one-byte-per-char writing in Serialize.
+			// The whole stream is read from its current position for stream.Length bytes, as the
+			// UTF-8 text that Serialize writes.
 			if(!type.IsSerializable)	// check if the passed type is not a serializable 
 			{
 				throw new Exception("Class object is not a serializable");
 			}
 			
 			// read from the stream 
-			string str = "";
 			byte[] bytes = new byte[stream.Length];
 			stream.Read(bytes,0,(int)stream.Length);
-			int i;
-			for(i = 0; i < bytes.Length;i++)
-			{
-				str += Convert.ToChar(bytes[i]);
-			}
+			string str = Encoding.UTF8.GetString(bytes);
 			
 			// convert the string to JsonObject 
 			JsonObject jso = JsonObject.Parse(str);
