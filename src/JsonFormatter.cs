@@ -276,12 +276,6 @@ namespace System.Json
 					{
 						data.SetValue(Enum.Parse(temp,js[i].ToString()),i);
 					}
-					else if(temp == typeof(char))
-					{
-						// A char arrives as a string; the escaped quote \" is turned back into "
-						// before converting, so a one-character string becomes a char.
-						data.SetValue(Convert.ChangeType(deserialize(js[i].ToString().Replace("\\\"","\""),temp),temp),i);
-					}
 					else
 					{
 						data.SetValue(Convert.ChangeType(deserialize(js[i],temp),temp),i);
