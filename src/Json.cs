@@ -44,9 +44,9 @@ namespace System.Json
 						ret += (ret == "[" ? "" : ",") + obj.ToString().ToLower();
 					}
 					else if(obj is char || obj is string) {
-						// Only double quotes are escaped here; a backslash or control character in
+						// Backslashes and double quotes are escaped here; a control character in
 						// a string is written out unchanged.
-						ret += (ret == "[" ? "" : ",") + "\"" + obj.ToString().Replace("\"", "\\\"") + "\"";
+						ret += (ret == "[" ? "" : ",") + "\"" + obj.ToString().Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"";
 					}
 					else {
 						// Any other item, such as an enum value, is written through its ToString()
@@ -123,7 +123,7 @@ namespace System.Json
 						{
 							temp = js_string(inner.Substring(i));		// if key is not null its a value, convert it
 							i += temp.Length + 1;								// override index here as well
-							jse.Value = temp.Replace("\\\"", "\"");			// assign it to jsonElement, with \" turned back into "
+							jse.Value = temp.Replace("\\\"", "\"").Replace("\\\\", "\\");			// assign it to jsonElement, with \" and \\ turned back into " and \
 							ret.Add(jse);										// add it to the list
 						}
 						break;
@@ -299,7 +299,7 @@ namespace System.Json
 					case '"':
 						temp = js_string(inner.Substring(currIndex));
 						currIndex += temp.Length + 1;
-						ret.Add(temp.Replace("\\\"", "\""));
+						ret.Add(temp.Replace("\\\"", "\"").Replace("\\\\", "\\"));
 						break;
 					case '{':
 						temp = js_bloc(inner.Substring(currIndex));
@@ -485,7 +485,7 @@ namespace System.Json
 			}
 			else if(Value is char || Value is string)
 			{
-				return "\""+Key+"\" : \""+Value.ToString().Replace("\"", "\\\"")+"\"";
+				return "\""+Key+"\" : \""+Value.ToString().Replace("\\", "\\\\").Replace("\"", "\\\"")+"\"";
 			}
 			return "\""+Key+"\" : \""+Value+"\"";
 		}

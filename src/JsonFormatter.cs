@@ -59,13 +59,13 @@ namespace System.Json
 					jso.Add(new JsonElement(){Key=info[j++].Name,Value = serializeArray(o)});
 				}
 				else
-				{						// check if the field is a value (int, short, double, char,...)
+				{						// check if the field is a value (int, short, double, char, decimal, enum,...)
 					if(o == null 	   // meaning we may add it as it is
-							|| o.GetType().IsValueType)
+							|| o.GetType().IsPrimitive || o is decimal || o is Enum)
 					{
 						jso.Add(new JsonElement(){Key = info[j++].Name,Value= o});
 					}
-					else					// else if it is a complex field (a complex object),
+					else					// else if it is a complex field (a complex object or a struct such as DateTime),
 					{						// then call yourself with that object.
 						jso.Add(new JsonElement(){Key = info[j++].Name,Value= serialize(o)});
 					}
@@ -82,7 +82,7 @@ namespace System.Json
 			Array temp = (Array)obj;
 			for(int i = 0; i < temp.Length;i++)
 			{
-				if(temp.GetValue(i) == null || temp.GetValue(i).GetType().IsValueType)
+				if(temp.GetValue(i) == null || temp.GetValue(i).GetType().IsPrimitive || temp.GetValue(i) is decimal || temp.GetValue(i) is Enum)
 				{
 					ret.Add(temp.GetValue(i));
 				}
@@ -106,7 +106,7 @@ namespace System.Json
 		/// <returns>Deserialized Object</returns>
 		public static object Deserialize(Type type,Stream stream)
 		{
-			// The whole stream is read from its current position for stream.Length bytes, as the
+			// The rest of the stream is read from its current position to its end, as the
 			// UTF-8 text that Serialize writes.
 			if(!type.IsSerializable)	// check if the passed type is not a serializable 
 			{
@@ -114,8 +114,8 @@ namespace System.Json
 			}
 			
 			// read from the stream 
-			byte[] bytes = new byte[stream.Length];
-			stream.Read(bytes,0,(int)stream.Length);
+			byte[] bytes = new byte[stream.Length - stream.Position];
+			stream.ReadExactly(bytes,0,bytes.Length);
 			string str = Encoding.UTF8.GetString(bytes);
 			
 			// convert the string to JsonObject 
@@ -146,8 +146,9 @@ namespace System.Json
 					// this is to get the type of field rather than the type of property
 					
 					object member = membersInfo[i];
-					var ins = FormatterServices.GetSafeUninitializedObject(to).GetType();
-					FieldInfo field = ins.GetField(info[i].Name,BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+					// info[i] is the field itself; a base class's private field has a name such as
+					// "Base+field" that GetField would not find
+					FieldInfo field = (FieldInfo)info[i];
 					Type t = field.FieldType;
 					if(jse.Value == null)
 					{

@@ -35,6 +35,18 @@ namespace Json.Tests
 		public decimal Price;
 	}
 
+	[Serializable]
+	public class Stamp
+	{
+		private DateTime when;
+		public DateTime When { get { return when; } set { when = value; } }
+	}
+
+	[Serializable]
+	public class Entry : Stamp
+	{
+	}
+
 	public class Plain
 	{
 		public int Count;
@@ -127,6 +139,8 @@ namespace Json.Tests
 			Assert.Equal("in", back.Child.Name);
 			Assert.Equal(new[] { 1, 2, 3 }, back.Numbers);
 			Assert.Null(back.Missing);
+			DateTime when = new DateTime(2026, 12, 13, 1, 2, 3, 456);
+			Assert.Equal(when, RoundTrip(new Entry { When = when }).When);
 
 			Assert.Equal("Class object is not a serializable", Assert.Throws<Exception>(() => JsonFormatter.Deserialize(typeof(Plain), Serialize(MakeSample()))).Message);
 			MemoryStream swapped = new MemoryStream(Encoding.UTF8.GetBytes("{\"Text\" : \"hi\",\"Count\" : 7}"));
@@ -155,7 +169,7 @@ namespace Json.Tests
 		}
 
 		[Fact]
-		public void BoolsQuotesAndWideCharactersSurvive()
+		public void BoolsQuotesBackslashesAndWideCharactersSurvive()
 		{
 			Assert.Equal("[true,1]", new JsonArray { true, 1 }.ToString());
 
@@ -167,6 +181,8 @@ namespace Json.Tests
 
 			Assert.Equal("say \"hi\"", RoundTrip(new Inner { Name = "say \"hi\"" }).Name);
 			Assert.Equal("€5", RoundTrip(new Inner { Name = "€5" }).Name);
+			Assert.Equal("a\\", RoundTrip(new Inner { Name = "a\\" }).Name);
+			Assert.Equal("b\\", ((JsonArray)JsonObject.Parse("{\"a\" : " + new JsonArray { "b\\" } + "}").GetElementByKey("a").Value)[0]);
 		}
 	}
 }
