@@ -212,46 +212,46 @@ namespace System.Json
 						// because a null result means the value was a string, array or object.
 						return "null";
 					}
-                    sbyte f;
-                    float s;
-                    short i;
-                    int k;
-                    decimal l;
-                    long m;
-                    double n;
-                    byte a;
-                    bool b;
-                    ushort c;
-                    uint e;
-                    char g;
-                    ulong h;
+                    sbyte sbyteValue;
+                    float floatValue;
+                    short shortValue;
+                    int intValue;
+                    decimal decimalValue;
+                    long longValue;
+                    double doubleValue;
+                    byte byteValue;
+                    bool boolValue;
+                    ushort ushortValue;
+                    uint uintValue;
+                    char charValue;
+                    ulong ulongValue;
 
-                    if (sbyte.TryParse(t, out f) && t == f.ToString())
-						return f;
-                    else if (byte.TryParse(t, out a) && t == a.ToString())
-						return a;
-                    else if (short.TryParse(t, out i) && t == i.ToString())
-                        return i;
-                    else if (ushort.TryParse(t, out c) && t == c.ToString())
-                        return c;
-                    else if (int.TryParse(t, out k) && t == k.ToString())
-                        return k;
-                    else if (uint.TryParse(t, out e) && t == e.ToString())
-                        return e;
-                    else if (long.TryParse(t, out m) && t == m.ToString())
-                        return m;
-                    else if (ulong.TryParse(t, out h) && t == h.ToString())
-                        return h;
-                    else if (double.TryParse(t, out n) && t == n.ToString("r"))
-                        return n;
-                    else if (float.TryParse(t, out s) && t == s.ToString())
-                        return s;
-                    else if (decimal.TryParse(t, out l) && t == l.ToString())
-                        return l;
-                    else if (bool.TryParse(t, out b))
-                        return b;
-                    else if (char.TryParse(t, out g))
-                        return g;
+                    if (sbyte.TryParse(t, out sbyteValue) && t == sbyteValue.ToString())
+						return sbyteValue;
+                    else if (byte.TryParse(t, out byteValue) && t == byteValue.ToString())
+						return byteValue;
+                    else if (short.TryParse(t, out shortValue) && t == shortValue.ToString())
+                        return shortValue;
+                    else if (ushort.TryParse(t, out ushortValue) && t == ushortValue.ToString())
+                        return ushortValue;
+                    else if (int.TryParse(t, out intValue) && t == intValue.ToString())
+                        return intValue;
+                    else if (uint.TryParse(t, out uintValue) && t == uintValue.ToString())
+                        return uintValue;
+                    else if (long.TryParse(t, out longValue) && t == longValue.ToString())
+                        return longValue;
+                    else if (ulong.TryParse(t, out ulongValue) && t == ulongValue.ToString())
+                        return ulongValue;
+                    else if (double.TryParse(t, out doubleValue) && t == doubleValue.ToString("r"))
+                        return doubleValue;
+                    else if (float.TryParse(t, out floatValue) && t == floatValue.ToString())
+                        return floatValue;
+                    else if (decimal.TryParse(t, out decimalValue) && t == decimalValue.ToString())
+                        return decimalValue;
+                    else if (bool.TryParse(t, out boolValue))
+                        return boolValue;
+                    else if (char.TryParse(t, out charValue))
+                        return charValue;
                     else
 						return t;
 				}
