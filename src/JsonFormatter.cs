@@ -132,7 +132,7 @@ namespace System.Json
 				//	to deserialize a class we get all serializable members....
 				MemberInfo[] info = FormatterServices.GetSerializableMembers(to);
 				//	...then put them into an object array...
-				object[] membersInfo = FormatterServices.GetObjectData(FormatterServices.GetSafeUninitializedObject(to),info);
+				object[] memberValues = FormatterServices.GetObjectData(FormatterServices.GetSafeUninitializedObject(to),info);
 				int i = 0;			//	...then assign a value to the object in the array depending on the type...
 				foreach(JsonElement jse in (JsonObject)js) //	...and finally populate a new object of the type with those values
 				{
@@ -145,84 +145,84 @@ namespace System.Json
 					}
 					// this is to get the type of field rather than the type of property
 					
-					object member = membersInfo[i];
+					object member = memberValues[i];
 					// info[i] is the field itself; a base class's private field has a name such as
 					// "Base+field" that GetField would not find
 					FieldInfo field = (FieldInfo)info[i];
 					Type t = field.FieldType;
 					if(jse.Value == null)
 					{
-						membersInfo[i] = null;
+						memberValues[i] = null;
 					}
 					else if(member is short)
 					{
-						membersInfo[i] = Convert.ToInt16(jse.Value);
+						memberValues[i] = Convert.ToInt16(jse.Value);
 					}
 					else if(member is ushort)
 					{
-						membersInfo[i] = Convert.ToUInt16(jse.Value);
+						memberValues[i] = Convert.ToUInt16(jse.Value);
 					}
 					else if(member is int)
 					{
-						membersInfo[i] = Convert.ToInt32(jse.Value);
+						memberValues[i] = Convert.ToInt32(jse.Value);
 					}
 					else if(member is uint)
 					{
-						membersInfo[i] = Convert.ToUInt32(jse.Value);
+						memberValues[i] = Convert.ToUInt32(jse.Value);
 					}
 					else if(member is long)
 					{
-						membersInfo[i] = Convert.ToInt64(jse.Value);
+						memberValues[i] = Convert.ToInt64(jse.Value);
 					}
 					else if(member is ulong)
 					{
-						membersInfo[i] = Convert.ToUInt64(jse.Value);
+						memberValues[i] = Convert.ToUInt64(jse.Value);
 					}
 					else if(member is float)
 					{
-						membersInfo[i] = Convert.ToSingle(jse.Value);
+						memberValues[i] = Convert.ToSingle(jse.Value);
 					}
 					else if(member is double)
 					{
-						membersInfo[i] = Convert.ToDouble(jse.Value);
+						memberValues[i] = Convert.ToDouble(jse.Value);
 					}
 					else if(member is decimal)
 					{
-						membersInfo[i] = Convert.ToDecimal(jse.Value);
+						memberValues[i] = Convert.ToDecimal(jse.Value);
 					}
 					else if(member is byte)
 					{
-						membersInfo[i] = Convert.ToByte(jse.Value);
+						memberValues[i] = Convert.ToByte(jse.Value);
 					}
 					else if(member is sbyte)
 					{
-						membersInfo[i] = Convert.ToSByte(jse.Value);
+						memberValues[i] = Convert.ToSByte(jse.Value);
 					}
 					else if(member is char)
 					{
-						membersInfo[i] = Convert.ToChar(jse.Value);
+						memberValues[i] = Convert.ToChar(jse.Value);
 					}
 					else if(member is bool)
 					{
-						membersInfo[i] = Convert.ToBoolean(jse.Value);
+						memberValues[i] = Convert.ToBoolean(jse.Value);
 					}
 					else if(t.IsEnum)
 					{
-						membersInfo[i] = Enum.Parse(t,jse.Value.ToString());
+						memberValues[i] = Enum.Parse(t,jse.Value.ToString());
 					}
 					else if(t.IsArray)
 					{
-						membersInfo[i] = deserializeArray(jse.Value,t);
+						memberValues[i] = deserializeArray(jse.Value,t);
 					}
 					else
 					{
-						membersInfo[i] = deserialize(jse.Value,t);
+						memberValues[i] = deserialize(jse.Value,t);
 						
 					}
 					i++;
 				}
 				
-				return FormatterServices.PopulateObjectMembers(FormatterServices.GetSafeUninitializedObject(to),info,membersInfo.ToArray());
+				return FormatterServices.PopulateObjectMembers(FormatterServices.GetSafeUninitializedObject(to),info,memberValues.ToArray());
 
 			}
 			// Anything that is not a JsonObject is returned unchanged; for primitive array
