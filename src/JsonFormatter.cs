@@ -3,7 +3,6 @@ using System.IO;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.Serialization;
-using System.Linq;
 using System.Text;
 
 namespace System.Json
@@ -222,7 +221,7 @@ namespace System.Json
 					i++;
 				}
 				
-				return FormatterServices.PopulateObjectMembers(FormatterServices.GetSafeUninitializedObject(to),info,memberValues.ToArray());
+				return FormatterServices.PopulateObjectMembers(FormatterServices.GetSafeUninitializedObject(to),info,memberValues);
 
 			}
 			// Anything that is not a JsonObject is returned unchanged; for primitive array
