@@ -423,8 +423,7 @@ namespace System.Json
 				}
 				else if(inner[i] == '"')
 				{
-					string ret = inner.Substring(1,i - 1);
-					return ret;
+					return inner.Substring(1,i - 1);
 				}
 			}
 			return "";
