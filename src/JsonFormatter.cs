@@ -235,9 +235,9 @@ namespace System.Json
 			// The element type name comes from removing a trailing "[]". For example,
 			// "System.Int32[]" becomes "System.Int32".
 			string toType = (to.FullName.Contains("[]") ? to.FullName.Remove(to.FullName.Length-2) : to.FullName); // this is for the element type name
-			Type temp = Type.GetType(toType);									
+			Type elementType = Type.GetType(toType);									
 			// Type.GetType may return null for custom-made types, or <T>-typed objects
-			if(temp == null)     // in this case we take AssemblyQualifiedName of to and convert it
+			if(elementType == null)     // in this case we take AssemblyQualifiedName of to and convert it
 			{
 				// When the short name does not resolve, the same "[]" is removed from the first
 				// part of the assembly-qualified name, and the assembly parts are appended back
@@ -249,36 +249,36 @@ namespace System.Json
 				{
 					toType += ","+parts[p];
 				}
-				temp = Type.GetType(toType);
+				elementType = Type.GetType(toType);
 			}
 			JsonArray js = (JsonArray)obj;
 			
-			Array data = Array.CreateInstance(temp,js.Count); // create a dynamic array to initialize to the number of elements js contains	
+			Array data = Array.CreateInstance(elementType,js.Count); // create a dynamic array to initialize to the number of elements js contains	
 				
 			for(int i = 0; i< js.Count;i++)
 				{
 					if(js[i] is JsonArray)
 					{
-						data.SetValue(deserializeArray(js[i],temp),i);
+						data.SetValue(deserializeArray(js[i],elementType),i);
 					}
 					else if(js[i] is JsonObject)// if the current object in it is a JsonObject
 					{							
-						if(temp == typeof(object))
+						if(elementType == typeof(object))
 						{
 							data.SetValue(js[i],i); // if the array is object[] then no need to deserialize
 						}
 						else
 						{
-							data.SetValue(deserialize(js[i],temp),i);
+							data.SetValue(deserialize(js[i],elementType),i);
 						}
 					}
-					else if(temp.IsEnum)
+					else if(elementType.IsEnum)
 					{
-						data.SetValue(Enum.Parse(temp,js[i].ToString()),i);
+						data.SetValue(Enum.Parse(elementType,js[i].ToString()),i);
 					}
 					else
 					{
-						data.SetValue(Convert.ChangeType(deserialize(js[i],temp),temp),i);
+						data.SetValue(Convert.ChangeType(deserialize(js[i],elementType),elementType),i);
 					}
 				}
 			return data;
