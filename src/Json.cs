@@ -257,8 +257,7 @@ namespace System.Json
 				}
 				p++;
 			}
-		   // This line is never reached: the loop either returns or ends by an exception past the
-		   // end of the input.
+		   // Reached through the break above, when the value is a string, array or object.
 		   return null;
 		}
 		
